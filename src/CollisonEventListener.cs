@@ -29,12 +29,12 @@ namespace LuaFramework
             {
                 return null;
             }
-            var go_Register = go.GetComponent<CollisonEventListener>();
-            if (go_Register == null)
+            var listener = go.GetComponent<CollisonEventListener>();
+            if (listener == null)
             {
-                go_Register = go.AddComponent<CollisonEventListener>();
+                listener = go.AddComponent<CollisonEventListener>();
             }
-            return go_Register;
+            return listener;
         }
 
 
