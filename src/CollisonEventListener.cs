@@ -258,9 +258,9 @@ namespace LuaFramework
 
         public void Print()
         {
-            foreach (var a in eventsMap)
+            foreach (var item in eventsMap)
             {
-                Debug.LogFormat("eventName:{0}",a.Key);
+                Debug.LogFormat("eventName:{0}",item.Key);
             }
         }
 
