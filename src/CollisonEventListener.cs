@@ -303,11 +303,11 @@ namespace LuaFramework
             /// callback sees a different second argument depending on the key it was registered
             /// under.
             /// </summary>
-            public void Invoke(Collider collision)
+            public void Invoke(Collider other)
             {
                 if (m_objectEvent != null)
                 {
-                    m_objectEvent(this.arg0, collision);
+                    m_objectEvent(this.arg0, other);
                 }
             }
 
